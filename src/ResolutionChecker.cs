@@ -1,0 +1,24 @@
+using System;
+using UnityEngine;
+
+namespace General
+{
+    /// <summary>
+    /// Component that switches the screen's display mode and resolution.
+    /// </summary>
+    public class ResolutionChecker : MonoBehaviour
+    {
+        public void ToggleFullscreen() => Screen.fullScreen = !Screen.fullScreen;
+
+        /// <summary>
+        /// Moves to the next or the previous of the screen's resolutions, wrapping round, in the same display mode.
+        /// </summary>
+        public void SwitchResolution(bool advance)
+        {
+            Resolution[] resolutions = Screen.resolutions;
+            int index = Array.FindIndex(resolutions, resolution => resolution.width == Screen.width && resolution.height == Screen.height);
+            Resolution next = resolutions[(index + (advance ? 1 : resolutions.Length - 1)) % resolutions.Length];
+            Screen.SetResolution(next.width, next.height, Screen.fullScreen);
+        }
+    }
+}
