@@ -16,7 +16,8 @@ namespace General
         public void SwitchResolution(bool advance)
         {
             Resolution[] resolutions = Screen.resolutions;
-            int index = Array.FindIndex(resolutions, resolution => resolution.width == Screen.width && resolution.height == Screen.height);
+            Predicate<Resolution> current = resolution => resolution.width == Screen.width && resolution.height == Screen.height;
+            int index = advance ? Array.FindLastIndex(resolutions, current) : Array.FindIndex(resolutions, current); // a size may be listed at several refresh rates
             Resolution next = resolutions[(index + (advance ? 1 : resolutions.Length - 1)) % resolutions.Length];
             Screen.SetResolution(next.width, next.height, Screen.fullScreen);
         }

@@ -194,7 +194,7 @@ namespace UnityEngine
     // The stand-in's display: it offers three resolutions and starts fullscreen at the largest.
     public static class Screen
     {
-        public static Resolution[] resolutions { get; } =
+        public static Resolution[] resolutions { get; set; } =
         {
             new Resolution { width = 1280, height = 720 },
             new Resolution { width = 1600, height = 900 },

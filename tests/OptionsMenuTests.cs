@@ -83,6 +83,12 @@ public class OptionsMenuTests
         Assert.Equal("1920 x 1080", Text("resolutionText").text);
         Click("OnClickResolutionButton false");
         Assert.Equal((1600, 900, false), (Screen.width, Screen.height, Screen.fullScreen));
+
+        Screen.resolutions = Screen.resolutions.SelectMany(size => new[] { size, size }).ToArray(); // each size at two refresh rates
+        Click("OnClickResolutionButton true");
+        Assert.Equal("1920 x 1080", Text("resolutionText").text);
+        Click("OnClickResolutionButton false");
+        Assert.Equal("1600 x 900", Text("resolutionText").text);
     }
 
     [Theory]
