@@ -112,6 +112,7 @@ namespace UI.Options
 
         #region Private Stuff
         private const int cellSizeLevels = 10;
+        private const int volumeLevels = 10;
         private const float cameraSizeIncreasePerLevel = 2f / 3f;
         private const int themeSwapIntervalLevels = 20;
 
@@ -353,10 +354,10 @@ namespace UI.Options
 
         private static float UIVolumeToRealVolume(int uiVolume)
             // Should on my current machine be distinguishable from 0
-            => Mathf.Lerp(1/10000f, 1f, 1f * uiVolume / cellSizeLevels);
+            => Mathf.Lerp(1/10000f, 1f, 1f * uiVolume / volumeLevels);
 
         private static int RealVolumeToUIVolume(float realVolume)
-            => Mathf.RoundToInt(Mathf.InverseLerp(1 / 10000f, 1f, realVolume) * cellSizeLevels);
+            => Mathf.RoundToInt(Mathf.InverseLerp(1 / 10000f, 1f, realVolume) * volumeLevels);
 
         private static void UpdateSimpleSlider(ref int lastValue, int currentValue, int minValue, int maxValue, TextMeshProUGUI valueText, Button decreaseBtn, Button increaseBtn)
         {
@@ -382,9 +383,9 @@ namespace UI.Options
 
             // Compute how the new values affect the interface
             bool muted = currentMuted && currentValue > 0;
-            valueText.text = muted ? locale.SoundMutedLabel : ((currentValue * cellSizeLevels) + "%");
+            valueText.text = muted ? locale.SoundMutedLabel : ((currentValue * volumeLevels) + "%");
             decreaseBtn.interactable = muted || currentValue > 0;
-            increaseBtn.interactable = muted || currentValue < cellSizeLevels;
+            increaseBtn.interactable = muted || currentValue < volumeLevels;
             muteButton.interactable = currentValue > 0;
         }
 
