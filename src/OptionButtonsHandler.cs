@@ -137,8 +137,8 @@ namespace UI.Options
         private Color lastSwapIntervalTextColor;
 
         private enum ThemeSlot { NONE, COLOR_THEME, ALTERNATE_THEME }
-        private ThemeSlot themeSlotToEdit = 0;
-        private ThemeSlot lastThemeSlotToEdit = 0;
+        private ThemeSlot themeSlotToEdit = ThemeSlot.NONE;
+        private ThemeSlot lastThemeSlotToEdit = ThemeSlot.NONE;
 
         private bool lastShowColorEditor = true;
         private float colorEditorScrollPadding;
