@@ -426,9 +426,9 @@ namespace UI.Options
 
         private void HandleThemeUIChange(ThemeSlot changedSlot, string themeID, TextMeshProUGUI themeText, Button editButton)
         {
-            bool offSet = ThemesData.ThemeSwapInterval < 1 && changedSlot == ThemeSlot.ALTERNATE_THEME;
-            themeText.text = offSet ? localization.OffText : localization.GetColorThemeName(themeID);
-            bool customTheme = !offSet && ThemesData.GetCustomThemeIndex(themeID) > -1;
+            bool switchedOff = ThemesData.ThemeSwapInterval < 1 && changedSlot == ThemeSlot.ALTERNATE_THEME;
+            themeText.text = switchedOff ? localization.OffText : localization.GetColorThemeName(themeID);
+            bool customTheme = !switchedOff && ThemesData.GetCustomThemeIndex(themeID) > -1;
             editButton.interactable = customTheme;
             if (themeSlotToEdit == changedSlot && !customTheme)
                 themeSlotToEdit = ThemeSlot.NONE;
